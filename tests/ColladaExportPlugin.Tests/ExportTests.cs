@@ -1,0 +1,48 @@
+using System.Linq;
+using Xunit;
+
+namespace ColladaExportPlugin.Tests
+{
+    public class ExportTests
+    {
+        [Fact]
+        public void ExportsModelAsCollada()
+        {
+            var export = Export.Standard().Run();
+
+            Assert.Equal(new[] { "終了" }, export.Captions);
+            Assert.Equal("1.4.1", (string)export.Dae.Root.Attribute("version"));
+            Assert.Equal("Y_UP", export.All("up_axis").Single().Value);
+            Assert.Single(export.All("library_effects"));
+            Assert.Equal(2, export.All("material").Count());
+
+            // Positions and normals with Z negated, V flipped to 1-v.
+            Assert.Equal(new float[] { 0, 0, -0.5f, 1, 0, -0.5f, 1, 1, -0.5f, 0, 2, -1, 1, 2, -1 }, export.Array("-Position-Array"));
+            Assert.Equal(new float[] { 0, 0, 1 }, export.Array("-Normal-Array"));
+            Assert.Equal(new float[] { 0, 0.75f, 1, 0.75f, 1, 1, 0, 1 }, export.Array("-Texcoord-Array"));
+            // One triangles per material, each face's corners reversed.
+            Assert.Equal(new[] { "2 0 2 1 0 1 0 0 0", "4 0 2 3 0 3 2 0 2" }, export.All("p").Select(x => x.Value));
+            Assert.Equal(new[] { "Symbol-体", "Symbol-髪_前" }, export.All("triangles").Select(x => (string)x.Attribute("material")));
+
+            // The skin: joint names, inverse bind matrices, weights.
+            Assert.Equal("センター 上半身 頭", export.All("Name_array").Single().Value);
+            var inverseBind = export.Array("-Transform-Array");
+            Assert.Equal(48, inverseBind.Length);
+            Assert.Equal(new float[] { 1, 0, 0, 0, 0, 1, 0, -2, 0, 0, 1, 1, 0, 0, 0, 1 }, inverseBind.Skip(32));
+            Assert.Equal(new float[] { 1, 0.5f }, export.Array("-Weight-Array"));
+            Assert.Equal("1 1 2 1 1", export.All("vcount").Single().Value);
+            Assert.Equal("0 0 0 0 0 1 1 1 2 0 2 0", export.All("v").Single().Value);
+
+            // The joint tree, and the mesh node bound to it.
+            var head = export.WithId("node", "頭");
+            Assert.Equal("上半身", (string)head.Parent.Attribute("id"));
+            Assert.Equal("センター", (string)head.Parent.Parent.Attribute("id"));
+            Assert.Equal(new float[] { 1, 0, 0, 0, 0, 1, 0, 1, 0, 0, 1, -1, 0, 0, 0, 1 }, Export.Floats(head.Elements().First()));
+            var instance = export.All("instance_controller").Single();
+            Assert.Equal("#Controller-テスト_モデル", (string)instance.Attribute("url"));
+            Assert.Equal(new[] { "#センター" }, export.All("skeleton").Select(x => x.Value));
+            Assert.Equal(new[] { "#Material-体", "#Material-髪_前" }, export.All("instance_material").Select(x => (string)x.Attribute("target")));
+            Assert.Equal("#Scene", (string)export.All("instance_visual_scene").Single().Attribute("url"));
+        }
+    }
+}
