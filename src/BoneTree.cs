@@ -81,11 +81,11 @@ namespace ColladaExportPlugin
 
             if (this.Parent != null)
             {
-                // For a bone at its parent's position the local offset becomes the parent's world
-                // position plus 1e-6 on each axis, not a near-zero offset.
+                // For a bone at its parent's position the local offset becomes 1e-6 on each axis,
+                // so that it is not zero-length.
                 if (WorldPosition == Parent.WorldPosition)
                 {
-                    LocalPosition = new V3(Parent.WorldPosition.ToVector3() + new SlimDX.Vector3(1e-6f));
+                    LocalPosition = new V3(new SlimDX.Vector3(1e-6f));
                 }
                 else
                 {

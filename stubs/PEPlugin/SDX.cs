@@ -46,14 +46,9 @@ namespace PEPlugin.SDX
             return new V3(X, Y, Z);
         }
 
-        public Vector3 ToVector3()
-        {
-            return new Vector3(X, Y, Z);
-        }
-
         public static implicit operator Vector3(V3 value)
         {
-            return value.ToVector3();
+            return new Vector3(value.X, value.Y, value.Z);
         }
 
         public static implicit operator V3(Vector3 value)

@@ -42,11 +42,6 @@ namespace SlimDX
             return new Vector3(result.X / result.W, result.Y / result.W, result.Z / result.W);
         }
 
-        public static Vector3 operator +(Vector3 left, Vector3 right)
-        {
-            return new Vector3(left.X + right.X, left.Y + right.Y, left.Z + right.Z);
-        }
-
         public static bool operator ==(Vector3 left, Vector3 right)
         {
             return left.X == right.X && left.Y == right.Y && left.Z == right.Z;

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Xunit;
 
@@ -43,6 +44,22 @@ namespace ColladaExportPlugin.Tests
             Assert.Equal(new[] { "#センター" }, export.All("skeleton").Select(x => x.Value));
             Assert.Equal(new[] { "#Material-体", "#Material-髪_前" }, export.All("instance_material").Select(x => (string)x.Attribute("target")));
             Assert.Equal("#Scene", (string)export.All("instance_visual_scene").Single().Attribute("url"));
+        }
+
+        [Fact]
+        public void BoneAtItsParentsPositionSitsATinyOffsetFromIt()
+        {
+            var export = new Export();
+            var center = export.Bone("センター", 0, 8, 0, null);
+            var same = export.Bone("same", 0, 8, 0, center);
+            var v0 = export.Vertex(0, 8, 0, 0, 0, same);
+            export.Material("体", "", v0, v0, v0);
+            export.Run();
+
+            var local = Export.Floats(export.WithId("node", "same").Elements().First());
+            Assert.Equal(new[] { 1e-6f, 1e-6f, 1e-6f }, new[] { local[3], local[7], local[11] });
+            var inverseBind = export.Array("-Transform-Array");
+            Assert.Equal(new[] { 0.0, -8.0, 0.0 }, new[] { inverseBind[3], inverseBind[7], inverseBind[11] }.Select(x => Math.Round(x, 4)));
         }
     }
 }
