@@ -88,7 +88,7 @@ namespace ColladaExportPlugin.Tests
         /// <summary>
         /// Adds a material with one face for each three corners.
         /// </summary>
-        public PmxMaterial Material(string name, string tex, params PmxVertex[] corners)
+        public PmxMaterial Material(string name, string tex, params IPXVertex[] corners)
         {
             var material = new PmxMaterial { Name = name, Tex = tex };
             for (int i = 0; i < corners.Length; i += 3)
