@@ -318,9 +318,9 @@ namespace ColladaExportPlugin
                     material.Ambient.R, material.Ambient.G, material.Ambient.B, 1));
                 write.WriteEndElement(); // End:ambient
                 write.WriteStartElement("diffuse");
-                // A material with a texture writes the texture reference in place of the diffuse
-                // colour, so its diffuse RGBA is not exported.
-                if (string.IsNullOrEmpty(material.Tex))
+                // A material whose texture made it into library_images writes the texture
+                // reference in place of the diffuse colour, so its diffuse RGBA is not exported.
+                if (!imageMap.ContainsKey(material.Tex))
                 {
                     write.WriteElementString("color", string.Format("{0:F06} {1:F06} {2:F06} {3:F06}",
                         material.Diffuse.R, material.Diffuse.G, material.Diffuse.B, material.Diffuse.A));

@@ -115,6 +115,8 @@ namespace ColladaExportPlugin.Tests
             export.Run();
 
             Assert.Empty(export.All("library_images"));
+            // 体 names a missing texture: it refers to no sampler and keeps its diffuse colour.
+            Assert.Equal(new[] { "color", "color" }, export.All("diffuse").Select(x => x.Elements().Single().Name.LocalName));
         }
 
         [Fact]
