@@ -690,12 +690,12 @@ namespace ColladaExportPlugin
             bone.UpdateTransform();
             if (bone.BoneData != null)
             {
-                // Find returns only the first vertex that uses this bone in each slot, so
-                // inclusion depends on that vertex's weight in that slot.
-                IPXVertex v1 = vertices.Find(x => x.Bone1 == bone.BoneData);
-                IPXVertex v2 = vertices.Find(x => x.Bone2 == bone.BoneData);
-                IPXVertex v3 = vertices.Find(x => x.Bone3 == bone.BoneData);
-                IPXVertex v4 = vertices.Find(x => x.Bone4 == bone.BoneData);
+                // Each Find looks for a vertex that gives this bone a nonzero weight in that slot,
+                // so a bone is included when any vertex weights it.
+                IPXVertex v1 = vertices.Find(x => x.Bone1 == bone.BoneData && x.Weight1 != 0f);
+                IPXVertex v2 = vertices.Find(x => x.Bone2 == bone.BoneData && x.Weight2 != 0f);
+                IPXVertex v3 = vertices.Find(x => x.Bone3 == bone.BoneData && x.Weight3 != 0f);
+                IPXVertex v4 = vertices.Find(x => x.Bone4 == bone.BoneData && x.Weight4 != 0f);
 
                 if ((v1 != null && v1.Weight1 != 0f) ||
                     (v2 != null && v2.Weight2 != 0f) ||

@@ -71,10 +71,14 @@ namespace ColladaExportPlugin.Tests
             var left = export.Bone("左", -1, 0, 0, null);
             var right = export.Bone("右", 1, 0, 0, null);
             var tip = export.Bone("右先", 1, 1, 0, right);
+            // The first vertex to use 右先 gives it weight 0; a later one weights it.
+            var zero = export.Vertex(-1, 0, 0, 0, 0, tip, 0, left);
             var v0 = export.Vertex(-1, 0, 0, 0, 0, left);
             var v1 = export.Vertex(1, 1, 0, 0, 0, tip);
-            export.Material("体", "", v0, v1, v1);
+            export.Material("体", "", zero, v0, v1);
             export.Run();
+
+            Assert.Equal(new[] { "終了" }, export.Captions);
 
             var armature = export.WithId("node", "Armature");
             Assert.Equal(new[] { "左", "右" }, armature.Elements().Where(x => x.Name.LocalName == "node").Select(x => (string)x.Attribute("id")));
