@@ -109,7 +109,7 @@ namespace ColladaExportPlugin
                     symbolMap = new Dictionary<string, string>();
                     WriteMaterial(write, pmx);
 
-                    WriteGeometory(write, pmx);
+                    WriteGeometry(write, pmx);
 
                     WriteBones(write, pmx);
 
@@ -400,7 +400,7 @@ namespace ColladaExportPlugin
         /// </summary>
         /// <param name="write">ライター</param>
         /// <param name="pmx">PMXモデル</param>
-        private void WriteGeometory(XmlWriter write, IPXPmx pmx)
+        private void WriteGeometry(XmlWriter write, IPXPmx pmx)
         {
             if (Option.LanguageEnabled)
             {
