@@ -72,7 +72,7 @@ namespace ColladaExportPlugin
             this.OK.Text = "閉じる";
             this.toolTip1.SetToolTip(this.OK, "オプションウィンドウを閉じると出力を開始します");
             this.OK.UseVisualStyleBackColor = true;
-            this.OK.Click += new System.EventHandler(this.button1_Click);
+            this.OK.Click += new System.EventHandler(this.OK_Click);
             // 
             // groupBox1
             // 

@@ -27,7 +27,7 @@ namespace ColladaExportPlugin
         /// Rotation and Angle change only in manual mode; other modes keep the identity matrix and
         /// a zero Angle.
         /// </summary>
-        private void button1_Click(object sender, EventArgs e)
+        private void OK_Click(object sender, EventArgs e)
         {
             if (this.UpperManual.Checked)
             {
