@@ -977,19 +977,18 @@ namespace ColladaExportPlugin
                 string[] s = str.Split(':');
                 for (int i = 0, len = (s.Length - 3) / 2; i < len; i++)
                 {
-                    // b holds the formatted weight and w holds the bone index from the same key.
-                    var b = s[i + 3];
-                    var w = s[i + 3 + len];
+                    var weight = s[i + 3];
+                    var index = s[i + 3 + len];
 
-                    if (weightMap.ContainsKey(b))
+                    if (weightMap.ContainsKey(weight))
                     {
                         // The model bone index is turned into the joint index through the bone's
                         // name. This needs the bone to have been added to nameMap in SetBones.
-                        var boneIndex = int.Parse(w);
-                        var bb = pmx.Bone[boneIndex];
-                        var boneName = boneMap[bb.Name];
+                        var boneIndex = int.Parse(index);
+                        var bone = pmx.Bone[boneIndex];
+                        var boneName = boneMap[bone.Name];
                         write.WriteString(nameMap[boneName] + " ");
-                        write.WriteString(weightMap[b].ToString());
+                        write.WriteString(weightMap[weight].ToString());
 
                         // 末尾にスペースをつけない
                         if (k != positions.Count - 1 || i != len - 1)
