@@ -502,23 +502,23 @@ namespace ColladaExportPlugin
                     }
                 }
 
-                // Each entry in counts is the stride of the matching values map: positions and
-                // normals have 3 components, texture coordinates have 2.
-                int[] counts = new int[] { 3, 3, 2 };
+                // The stride of each values map: positions and normals have 3 components,
+                // texture coordinates have 2.
+                int[] strides = new int[] { 3, 3, 2 };
                 Dictionary<string, int>[] values = new Dictionary<string, int>[] { positions, normals, texcoords };
-                string[] sourceId = new string[counts.Length];
-                string[] typeStrings = new string[] { "Position", "Normal", "Texcoord" };
+                string[] sourceId = new string[strides.Length];
+                string[] sourceNames = new string[] { "Position", "Normal", "Texcoord" };
                 // 各情報の書き込み
-                for (int i = 0; i < counts.Length; i++)
+                for (int i = 0; i < strides.Length; i++)
                 {
-                    sourceId[i] = geometryName + "-" + typeStrings[i];
+                    sourceId[i] = geometryName + "-" + sourceNames[i];
                     string arrayId = sourceId[i] + "-Array";
 
                     write.WriteStartElement("source");
                     write.WriteAttributeString("id", sourceId[i]);
                     write.WriteStartElement("float_array");
                     write.WriteAttributeString("id", arrayId);
-                    write.WriteAttributeString("count", (values[i].Count * counts[i]).ToString());
+                    write.WriteAttributeString("count", (values[i].Count * strides[i]).ToString());
                     int j = 0;
                     // The array order must match the indices stored as values. Those were assigned
                     // in insertion order, and a Dictionary with no removals enumerates in that
@@ -528,11 +528,11 @@ namespace ColladaExportPlugin
                         // Only the first 2 or 3 fields are written; the skin fields that follow in
                         // a position key are dropped here.
                         string[] nums = key.Split(':');
-                        if (counts[i] == 3)
+                        if (strides[i] == 3)
                         {
                             write.WriteString(string.Format("{0} {1} {2}", nums[0], nums[1], nums[2]));
                         }
-                        else if (counts[i] == 2)
+                        else if (strides[i] == 2)
                         {
                             write.WriteString(string.Format("{0} {1}", nums[0], nums[1]));
                         }
@@ -548,8 +548,8 @@ namespace ColladaExportPlugin
                     write.WriteStartElement("accessor");
                     write.WriteAttributeString("source", "#" + arrayId);
                     write.WriteAttributeString("count", values[i].Count.ToString());
-                    write.WriteAttributeString("stride", counts[i].ToString());
-                    foreach (char p in param[counts[i]])
+                    write.WriteAttributeString("stride", strides[i].ToString());
+                    foreach (char p in param[strides[i]])
                     {
                         write.WriteStartElement("param");
                         write.WriteAttributeString("type", "float");
@@ -850,30 +850,30 @@ namespace ColladaExportPlugin
 
             // The strides are 1 name per joint, 16 floats per inverse bind matrix and 1 float per
             // weight.
-            int[] counts = new int[] { 1, 16, 1 };
-            string[] typeStr = new string[] { "Name", "float", "float" };
-            string[] typeStrings = new string[] { "Joint", "Transform", "Weight" };
-            string[] type2Str = new string[] { "Name", "float4x4", "float" };
-            string[] type2Strings = new string[] { "JOINT", "TRANSFORM", "WEIGHT" };
-            string[] sourceId = new string[counts.Length];
-            Dictionary<string, int>[] names = new Dictionary<string, int>[] { nameMap, transMap, weightMap };
+            int[] strides = new int[] { 1, 16, 1 };
+            string[] arrayTypes = new string[] { "Name", "float", "float" };
+            string[] sourceNames = new string[] { "Joint", "Transform", "Weight" };
+            string[] paramTypes = new string[] { "Name", "float4x4", "float" };
+            string[] paramNames = new string[] { "JOINT", "TRANSFORM", "WEIGHT" };
+            string[] sourceId = new string[strides.Length];
+            Dictionary<string, int>[] values = new Dictionary<string, int>[] { nameMap, transMap, weightMap };
 
             // 各情報の書き込み
-            for (int i = 0; i < counts.Length; i++)
+            for (int i = 0; i < strides.Length; i++)
             {
-                sourceId[i] = controllerName + "-" + typeStrings[i];
+                sourceId[i] = controllerName + "-" + sourceNames[i];
                 string arrayId = sourceId[i] + "-Array";
 
                 write.WriteStartElement("source");
                 write.WriteAttributeString("id", sourceId[i]);
-                write.WriteStartElement(typeStr[i] + "_array");
+                write.WriteStartElement(arrayTypes[i] + "_array");
                 write.WriteAttributeString("id", arrayId);
                 // For the transform source the count is in floats: entries × 16.
-                write.WriteAttributeString("count", (names[i].Count * counts[i]).ToString());
+                write.WriteAttributeString("count", (values[i].Count * strides[i]).ToString());
                 int j = 0;
-                foreach (string key in names[i].Keys)
+                foreach (string key in values[i].Keys)
                 {
-                    if (counts[i] == 1)
+                    if (strides[i] == 1)
                     {
                         write.WriteString(key);
                     }
@@ -888,7 +888,7 @@ namespace ColladaExportPlugin
                         write.WriteString(string.Format("{0} {1} {2} {3}", nums[12], nums[13], nums[14], nums[15]));
                     }
 
-                    if (j < names[i].Count - 1)
+                    if (j < values[i].Count - 1)
                     {
                         write.WriteString(" ");
                     }
@@ -898,11 +898,11 @@ namespace ColladaExportPlugin
                 write.WriteStartElement("technique_common");
                 write.WriteStartElement("accessor");
                 write.WriteAttributeString("source", "#" + arrayId);
-                write.WriteAttributeString("count", names[i].Count.ToString());
-                write.WriteAttributeString("stride", counts[i].ToString());
+                write.WriteAttributeString("count", values[i].Count.ToString());
+                write.WriteAttributeString("stride", strides[i].ToString());
                 write.WriteStartElement("param");
-                write.WriteAttributeString("name", type2Strings[i]);
-                write.WriteAttributeString("type", type2Str[i]);
+                write.WriteAttributeString("name", paramNames[i]);
+                write.WriteAttributeString("type", paramTypes[i]);
                 write.WriteEndElement(); // End:param
                 write.WriteEndElement(); // End:accessor
                 write.WriteEndElement(); // End:technique_comon
