@@ -427,7 +427,7 @@ namespace ColladaExportPlugin
 
             // The bone indices written into the position keys come from this list; pmx.Bone is
             // expected to be a List so that IndexOf is available.
-            List<IPXBone> bones = pmx.Bone as List<IPXBone>;
+            List<IPXBone> modelBones = pmx.Bone as List<IPXBone>;
 
             {
                 string vert = string.Empty;
@@ -446,7 +446,7 @@ namespace ColladaExportPlugin
                         if (boneArray[j] != null)
                         {
                             weight += string.Format("{0:F06}", weightArray[j]);
-                            index += string.Format("{0}", bones.IndexOf(boneArray[j]));
+                            index += string.Format("{0}", modelBones.IndexOf(boneArray[j]));
 
                             if (j < boneArray.Length - 1 && boneArray[j + 1] != null)
                             {
@@ -618,7 +618,7 @@ namespace ColladaExportPlugin
                                 if (boneArray[l] != null)
                                 {
                                     weightString += string.Format("{0:F06}", weightArray[l]);
-                                    indexString += string.Format("{0}", bones.IndexOf(boneArray[l]));
+                                    indexString += string.Format("{0}", modelBones.IndexOf(boneArray[l]));
                                     if (l < boneArray.Length - 1 && boneArray[l + 1] != null)
                                     {
                                         weightString += ":";
