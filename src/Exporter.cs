@@ -155,7 +155,7 @@ namespace ColladaExportPlugin
             // This maps each texture key to the path as written in the model, and is filled only
             // for textures whose source file exists. Images listed below are looked up in it, so
             // every imageMap entry must have a matching entry here.
-            Dictionary<string,string> updatedImageMap = new Dictionary<string,string>();
+            Dictionary<string,string> foundTexPaths = new Dictionary<string,string>();
 
             // 出力
             
@@ -206,21 +206,21 @@ namespace ColladaExportPlugin
                             // grow to three digits.
                             imageMap[material.Tex] = string.Format("Image-{0:D02}", imageMap.Count);
                         }
-                        updatedImageMap[material.Tex] = originalTexPath;
+                        foundTexPaths[material.Tex] = originalTexPath;
                     }
                 }
             }
 
             // When no texture file was found, library_images is left out entirely rather than
             // written empty.
-            if (updatedImageMap.Count > 0)
+            if (foundTexPaths.Count > 0)
             {
                 write.WriteStartElement("library_images");
                 foreach (KeyValuePair<string, string> map in imageMap)
                 {
                     write.WriteStartElement("image");
                     write.WriteAttributeString("id", map.Value);
-                    write.WriteElementString("init_from", updatedImageMap[map.Key]);
+                    write.WriteElementString("init_from", foundTexPaths[map.Key]);
                     write.WriteEndElement();
                 }
                 write.WriteEndElement();
