@@ -24,7 +24,7 @@ namespace ColladaExportPlugin
             {
                 // Transform is applied first, then the parent's absolute, recursing up to the
                 // root.
-                var absolute = (SlimDX.Matrix)Transform.Clone();
+                var absolute = (SlimDX.Matrix)Transform;
                 if (Parent != null)
                 {
                     absolute *= (SlimDX.Matrix)Parent.AbsoluteTransform;
@@ -36,8 +36,7 @@ namespace ColladaExportPlugin
         {
             get
             {
-                // Cloned so inverting does not alter the returned absolute transform.
-                var invert = AbsoluteTransform.Clone();
+                var invert = AbsoluteTransform;
                 invert.Invert();
                 return invert;
             }
@@ -91,7 +90,7 @@ namespace ColladaExportPlugin
                 {
                     // Otherwise local = world minus parent world, e.g. (0,10,0) minus (0,8,0)
                     // gives (0,2,0).
-                    LocalPosition -= Parent.WorldPosition.Clone();
+                    LocalPosition -= Parent.WorldPosition;
                 }
             }
 

@@ -121,7 +121,7 @@ namespace ColladaExportPlugin
                 {
                     // Any exception from any step ends the export with only a message box; nothing
                     // is rethrown to the host.
-                    MessageBox.Show("" + ex.Message, "エラー", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    MessageBox.Show(ex.Message, "エラー", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
             }
             finally
@@ -165,7 +165,6 @@ namespace ColladaExportPlugin
                 // handled once; the first material using it decides its id.
                 if (!string.IsNullOrEmpty(material.Tex) && !imageMap.ContainsKey(material.Tex))
                 {
-                    string originalTexPath = material.Tex;
                     // Texture paths in the model are taken as relative to the model file's folder.
                     // The copy keeps the same relative path under the output folder so that
                     // init_from resolves there too.
@@ -206,7 +205,7 @@ namespace ColladaExportPlugin
                             // grow to three digits.
                             imageMap[material.Tex] = string.Format("Image-{0:D02}", imageMap.Count);
                         }
-                        foundTexPaths[material.Tex] = originalTexPath;
+                        foundTexPaths[material.Tex] = material.Tex;
                     }
                 }
             }
@@ -456,8 +455,8 @@ namespace ColladaExportPlugin
                         }
                     }
 
-                    Vector3 position = (Vector3)vertex.Position.Clone();
-                    Vector3 normal = (Vector3)vertex.Normal.Clone();
+                    Vector3 position = vertex.Position;
+                    Vector3 normal = vertex.Normal;
                     // Negating Z mirrors the model between the two handedness conventions. Faces
                     // are written in reverse corner order below so their front side stays the
                     // same.
@@ -627,8 +626,8 @@ namespace ColladaExportPlugin
                                 }
                             }
 
-                            Vector3 position = (Vector3)vertex.Position.Clone();
-                            Vector3 normal = (Vector3)vertex.Normal.Clone();
+                            Vector3 position = vertex.Position;
+                            Vector3 normal = vertex.Normal;
                             position.Z *= -1f;
                             normal.Z *= -1f;
                             if (Option.Angle != Vector3.Zero)
@@ -709,7 +708,7 @@ namespace ColladaExportPlugin
                     // The inverse bind pose is inverted back to the bind pose, rotated by the user
                     // angle, and then inverted again. This makes the bind matrix match the rotated
                     // mesh vertices.
-                    Matrix m = (Matrix)bone.InvertBindPose.Clone();
+                    Matrix m = (Matrix)bone.InvertBindPose;
                     m.Invert();
                     if (Option.Angle != Vector3.Zero)
                     {
@@ -1069,10 +1068,8 @@ namespace ColladaExportPlugin
             write.WriteString(string.Format("{0:F06} {1:F06} {2:F06}", 1,1,1));
             write.WriteEndElement(); // End:scale
 
-            string type = "instance_controller";
-            string target = controllerName;
-            write.WriteStartElement(type);
-            write.WriteAttributeString("url", "#" + target);
+            write.WriteStartElement("instance_controller");
+            write.WriteAttributeString("url", "#" + controllerName);
             foreach (BoneTree joint in joints)
             {
                 // Each skeleton entry points at a joint node id; the dummy root has no bone data,
@@ -1116,7 +1113,6 @@ namespace ColladaExportPlugin
         {
             write.WriteStartElement("node");
             string id = string.Empty;
-            string type = "JOINT";
             Vector3 angle = Vector3.Zero;
             Matrix matrix = Matrix.Translation(bone.LocalPosition);
             // Only the top node carries the user rotation; descendants inherit it through the
@@ -1137,7 +1133,7 @@ namespace ColladaExportPlugin
             }
 
             write.WriteAttributeString("id", id);
-            write.WriteAttributeString("type", type);
+            write.WriteAttributeString("type", "JOINT");
 
             // The sid is written only for joints that appear in the controller's joint names, so
             // the skin can resolve them by sid.
