@@ -1141,9 +1141,9 @@ namespace ColladaExportPlugin
             {
                 write.WriteAttributeString("sid", id);
             }
-            // Matrix style 0 writes one transposed matrix. Any other value writes translate,
-            // rotate and scale steps, using the stored angle for the rotations.
-            if (Option.Matrix == 0)
+            // The Default style writes one transposed matrix. Decompose writes translate, rotate
+            // and scale steps, using the stored angle for the rotations.
+            if (Option.Matrix == MatrixType.Default)
             {
                 matrix = Matrix.Transpose(matrix);
                 write.WriteStartElement("matrix");
