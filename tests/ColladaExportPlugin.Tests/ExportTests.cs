@@ -24,7 +24,7 @@ namespace ColladaExportPlugin.Tests
             Assert.Equal(new float[] { 0, 0.75f, 1, 0.75f, 1, 1, 0, 1 }, export.Array("-Texcoord-Array"));
             // One triangles per material, each face's corners reversed.
             Assert.Equal(new[] { "2 0 2 1 0 1 0 0 0", "4 0 2 3 0 3 2 0 2" }, export.All("p").Select(x => x.Value));
-            // 髪　前's full-width space becomes "_" in its ids (job 3).
+            // 髪　前's full-width space becomes "_" in its ids.
             Assert.Equal(new[] { "Symbol-体", "Symbol-髪_前" }, export.All("triangles").Select(x => (string)x.Attribute("material")));
 
             // The skin: joint names, inverse bind matrices, weights.
